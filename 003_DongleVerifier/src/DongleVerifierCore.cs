@@ -18,7 +18,7 @@ namespace DongleVerifier
     {
         private bool pIsLicenseOK;
         private bool pIsDongleVerifierOK;
-        private String pSystemSecretKey = @"YOUR_SYSTEM_SECRET_KEY";
+        private String pSystemSecretKey = @"<RSAKeyValue><Modulus>iSPqYpqMGgNKNKNciJq3kLa4tpEvTuZHqUlBH2CZYm8ttv5R0my914gyQgu87pybe4hOuYhMlVIakaxGpRWAsIeRFAsD99ssXWg6tnTJ+vt4UOm2sSFTR2Oc/LQqh4Ch9cDGCN5VI+XmSeJXriT95lKwby3lCttRm5dTp8zGSRU=</Modulus><Exponent>AQAB</Exponent><P>zepym2rmnLGnaY4gmPpOpH7MTVsNMRkJ0UlmlhIWFuFn3EGUun2hCLvQB/zadgk7YTcNhNHL4P7MUdB5X0n/TQ==</P><Q>qn8XlcfKqZX3F99yGoAISAgUVkHu17MUWAlmgy+SmwNJnpfWFbV2RZE4OopZY6gCtRlgwcEgJzmA167FTUKc6Q==</Q><DP>h4qyo/ELGcuq+kVO2cOx7n90ddrgZRgpKTUarN/84FTBK++TOeqmDHysJAXhu166UnSNlocOn+y4i4YhzoKD5Q==</DP><DQ>TRyoRSUUwzjBhfmYuOWZWULWN+EgLkyfceXmiITWsOd+v4z61dy5vmMc5FU4crtFZjUxLtCzQypd3K7+K6BqKQ==</DQ><InverseQ>seoxY+lVOQQNOgI+CH1SpBrWtB7PrrFBqquUgrA70+buX9N2dWADsvfGOtllwaIGK8xvQGNXUwsLbWybdZgCTA==</InverseQ><D>E3pCY9bHZzpoY6mADvbKc4dAHM3qBi62pth8o1Q49L4NpBviyxweqmnxmWfJYapketsVM0ykc+DBXUc2kWPIbxSb7Pw+uOOUyXhGUnm2MfrdV7DdHddp+vUIbFJ4GI0MXJIB1UD0nQ06+xMTrQrczFgm2noAM9iPk5ANxxCIoIE=</D></RSAKeyValue>";
         private String pPublicKey = "";
         private String pApplicationName = "";
         private String pStartUpPath = "";
@@ -66,9 +66,16 @@ namespace DongleVerifier
         public DongleVerifierCore(String PublicKey, String ApplicationName, String StartUpPath, String VirtualFilePath, String VirtualDeviceID)
         {
             pPublicKey = PublicKey;
-            // Unlike the first constructor, exceptions from Verify2 are not caught here and leave
-            // the constructor.
-            pIsLicenseOK = Verify2(ApplicationName, ref pLicenseData, VirtualFilePath, VirtualDeviceID);
+            pApplicationName = ApplicationName;
+            pStartUpPath = StartUpPath;
+            try
+            {
+                pIsLicenseOK = Verify2(ApplicationName, ref pLicenseData, VirtualFilePath, VirtualDeviceID);
+            }
+            catch (Exception)
+            {
+                pIsLicenseOK = false;
+            }
             pIsDongleVerifierOK = VerifySystem(ref pLicenseData, pPublicKey);
             if (!pIsDongleVerifierOK)
             {
