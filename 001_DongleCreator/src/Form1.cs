@@ -19,6 +19,8 @@ namespace DongleCreator
         {
             InitializeComponent();
             this.Text = Program.MainWindowTitle;
+            // The timer lists the sticks again only when the drives change after this.
+            pSubClass.CheckRemovableDiskChanged();
             ListUsbDrives();
         }
 
