@@ -24,7 +24,8 @@ namespace DongleCreator
             ListUsbDrives();
         }
 
-        // Lists the drive of each USB stick, walking WMI as DongleVerifierCore.Verify does.
+        // Lists the drive of each USB stick, walking WMI as DongleVerifierCore.Verify does; GetRelated
+        // follows the associations so that no query is built from values.
         private void ListUsbDrives()
         {
             pUsbDriveCombo.Items.Clear();
