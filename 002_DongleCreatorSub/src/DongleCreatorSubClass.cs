@@ -31,6 +31,8 @@ namespace DongleCreatorSub
     public class DongleCreatorSubClass
     {
         List<DriveInfo> pDriveList = new List<DriveInfo>();
+        // Volume label of each drive in pDriveList as it was read, since DriveInfo reads it anew.
+        List<string> pVolumeLabelList = new List<string>();
 
         public void CreateKeys(out string PublicKey, out string SecretKey)
         {
@@ -113,8 +115,14 @@ namespace DongleCreatorSub
                 try
                 {
                     FileStream FS = new System.IO.FileStream(FullFileName, FileMode.Create);
-                    XS.Serialize(FS, StringBody);
-                    FS.Close();
+                    try
+                    {
+                        XS.Serialize(FS, StringBody);
+                    }
+                    finally
+                    {
+                        FS.Close();
+                    }
                     SerializeError = TYP_SERIALIZE_ERROR_CODE.ERR_NOTHING;
                 }
                 catch (System.IO.IOException)
@@ -225,6 +233,7 @@ namespace DongleCreatorSub
         {
             bool DriveChanged = false;
             List<DriveInfo> List = new List<DriveInfo>();
+            List<string> LabelList = new List<string>();
             DriveInfo[] DList = DriveInfo.GetDrives();
             foreach (DriveInfo D in DList)
             {
@@ -232,6 +241,7 @@ namespace DongleCreatorSub
                 if (TempType == DriveType.Removable || TempType == DriveType.Unknown)
                 {
                     List.Add(D);
+                    LabelList.Add(D.IsReady ? D.VolumeLabel : null);
                 }
             }
 
@@ -244,7 +254,7 @@ namespace DongleCreatorSub
                     foreach (DriveInfo D in List)
                     {
                         if (D.Name != pDriveList[TempA].Name ||
-                        D.VolumeLabel != pDriveList[TempA].VolumeLabel ||
+                        LabelList[TempA] != pVolumeLabelList[TempA] ||
                         D.RootDirectory.Name != pDriveList[TempA].RootDirectory.Name)
                         {
                             DriveChanged = true;
@@ -269,6 +279,7 @@ namespace DongleCreatorSub
                 {
                     pDriveList.Add(D);
                 }
+                pVolumeLabelList = LabelList;
                 Console.WriteLine("Check Functinon Called");
             }
             return DriveChanged;
