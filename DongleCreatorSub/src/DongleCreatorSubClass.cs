@@ -232,7 +232,7 @@ namespace DongleCreatorSub
         public bool CheckRemovableDiskChanged()
         {
             bool DriveChanged = false;
-            List<DriveInfo> List = new List<DriveInfo>();
+            List<DriveInfo> DriveList = new List<DriveInfo>();
             List<string> LabelList = new List<string>();
             DriveInfo[] DList = DriveInfo.GetDrives();
             foreach (DriveInfo D in DList)
@@ -240,26 +240,26 @@ namespace DongleCreatorSub
                 DriveType TempType = D.DriveType;
                 if (TempType == DriveType.Removable || TempType == DriveType.Unknown)
                 {
-                    List.Add(D);
+                    DriveList.Add(D);
                     LabelList.Add(D.IsReady ? D.VolumeLabel : null);
                 }
             }
 
             // =============== Active Device 변경 점검 
-            if (List.Count == pDriveList.Count)
+            if (DriveList.Count == pDriveList.Count)
             {
-                int TempA = 0;
+                int DriveIndex = 0;
                 try
                 {
-                    foreach (DriveInfo D in List)
+                    foreach (DriveInfo D in DriveList)
                     {
-                        if (D.Name != pDriveList[TempA].Name ||
-                        LabelList[TempA] != pVolumeLabelList[TempA] ||
-                        D.RootDirectory.Name != pDriveList[TempA].RootDirectory.Name)
+                        if (D.Name != pDriveList[DriveIndex].Name ||
+                        LabelList[DriveIndex] != pVolumeLabelList[DriveIndex] ||
+                        D.RootDirectory.Name != pDriveList[DriveIndex].RootDirectory.Name)
                         {
                             DriveChanged = true;
                         }
-                        TempA++;
+                        DriveIndex++;
                     }
                 }
                 catch (Exception)
@@ -275,7 +275,7 @@ namespace DongleCreatorSub
             if (DriveChanged)
             {
                 pDriveList.Clear();
-                foreach (DriveInfo D in List)
+                foreach (DriveInfo D in DriveList)
                 {
                     pDriveList.Add(D);
                 }
